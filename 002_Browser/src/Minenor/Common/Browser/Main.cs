@@ -2,15 +2,11 @@ using System;
 using System.Windows.Forms;
 using System.IO.Compression;
 using System.Threading;
-using Minenor.Common.Browser.Controls;
-using Minenor.Common.Browser.Properties;
 using SHDocVw;
 
 
 namespace Minenor.Common.Browser
 {
-	using __Controls__ = Minenor.Common.Browser.Controls;
-	using __Properties__ = Minenor.Common.Browser.Properties;
 	using IWshRuntimeLibrary;
 	using System.Runtime.CompilerServices;
 	using mshtml;

@@ -914,6 +914,15 @@ namespace Minenor.Common.Browser
                 }
             }
         }
+
+        /// <summary>
+        /// 기능 : 입력 컨트롤이 생길 때까지 Timer로 체크
+        /// </summary>
+        private void TIMER_Tick(object sender, EventArgs e)
+        {
+            m_TimerInt++;
+            if (this.INPUTCNTL != null) this.TIMER.Stop();
+        }
         #endregion
         #endregion
 
