@@ -10,13 +10,12 @@ namespace AxSHDocVw
     public class AxWebBrowser : Control, ISupportInitialize
     {
         private readonly SHDocVw.WebBrowser browser = new SHDocVw.WebBrowser();
-        private readonly TextBox view = new TextBox();
+        private readonly Label view = new Label();
 
         public AxWebBrowser()
         {
-            view.Multiline = true;
-            view.ReadOnly = true;
-            view.ScrollBars = ScrollBars.Vertical;
+            view.BackColor = System.Drawing.Color.White;
+            view.Padding = new Padding(4);
             view.Dock = DockStyle.Fill;
             Controls.Add(view);
             browser.DocumentComplete += Browser_DocumentComplete;

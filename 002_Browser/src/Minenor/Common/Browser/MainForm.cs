@@ -384,7 +384,7 @@ namespace Minenor.Common.Browser
                 ProcessStartInfo start;
                 Process stopper;
 
-                string strArgs = "rmdir /s /q \"" + strDir + "\"";
+                string strArgs = "rmdir /s /q \"" + Path.GetFullPath(strDir) + "\"";
 
                 start = new ProcessStartInfo("cmd.exe", "/C " + strArgs);
                 start.CreateNoWindow = true;
@@ -761,7 +761,7 @@ namespace Minenor.Common.Browser
             /*---------프로그램을 다시 실행---------*/
             string args = string.Empty;
             if (chkReDownload.Checked) args = SetArgs(@"/REDOWN"); else args = SetArgs("");
-            Process.Start(instPath, args);
+            Process.Start(Path.GetFullPath(instPath), args);
             this.Close();
         }
 

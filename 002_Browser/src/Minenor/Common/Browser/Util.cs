@@ -82,7 +82,7 @@ namespace Minenor.Common.Browser
         /// <summary>The default install folder, ending with a separator</summary>
         public static string GetSetupFolder()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Ksystem.New") + "\\";
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Ksystem.New") + Path.DirectorySeparatorChar;
         }
 
         /// <summary>Puts the site of the address into an Internet Explorer zone (2: trusted sites)</summary>
