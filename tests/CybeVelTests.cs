@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Windows.Forms;
 using CybeVel;
 using Xunit;
@@ -23,12 +22,11 @@ namespace SylaTra.Tests
             using (PageServer server = new PageServer(Pages))
             {
                 string url = server.Root + "login.html", bar = null, title = null;
-                Stopwatch clock = Stopwatch.StartNew();
                 Ui.Run(() =>
                 {
                     Ui.Every(form =>
                     {
-                        if (!(form is FrmMain) || (form.Text != "Login [LOGIN]" && clock.ElapsedMilliseconds < 20000)) return;
+                        if (!(form is FrmMain) || form.Text != "Login [LOGIN]") return;
                         bar = Ui.Get<TextBox>(form, "txtURL").Text;
                         title = form.Text;
                         form.Close();

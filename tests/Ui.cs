@@ -39,9 +39,18 @@ namespace SylaTra.Tests
         public static void Run(Action body)
         {
             Exception error = null;
+            bool late = false;
             ManualResetEventSlim done = new ManualResetEventSlim();
             Work.Add(() =>
             {
+                // A window that never gets what a test waits for is closed, so that no modal loop stays.
+                DateTime end = DateTime.Now.AddSeconds(30);
+                Every(form =>
+                {
+                    if (DateTime.Now < end) return;
+                    late = true;
+                    form.Close();
+                });
                 try { body(); }
                 catch (Exception e) { error = e; }
                 finally
@@ -52,6 +61,7 @@ namespace SylaTra.Tests
                 }
             });
             Assert.True(done.Wait(TimeSpan.FromSeconds(120)), "the window thread did not end");
+            Assert.False(late && error == null, "timed out: the windows were closed");
             if (error != null) ExceptionDispatchInfo.Capture(error is TargetInvocationException ? error.InnerException : error).Throw();
         }
 
