@@ -6,7 +6,7 @@ update files under Common/FileDownload/ in the forms the launcher reads:
   UpdateNewCheck.xml   "exeDate/fileDate", dates as the launcher's GetLocalDate writes them
   UpdateNewList.xml    one <file> a file under Controls/, each with its date as MakeFileInfo reads it
   Controls/SylaTraKor.exe, Controls/SylaTra/ (the files ExeUpdate fetches) and the listed files
-Usage: server.py [--port N] [--root DIR] [--config Debug|Release] [--layout-only]
+Usage: server.py [--port N] [--root DIR] [--config Debug|Release]
 """
 import argparse, functools, http.server, os, shutil, time
 from xml.sax.saxutils import quoteattr
@@ -56,14 +56,11 @@ def layout(root, config):
 
 def main():
     parser = argparse.ArgumentParser()
-    parser.add_argument("--port", type=int, default=int(os.environ.get("SYLATRA_PORT", "8080")))
+    parser.add_argument("--port", type=int, default=8080)
     parser.add_argument("--root", default=os.path.join(HERE, "www"))
     parser.add_argument("--config", default="Debug")
-    parser.add_argument("--layout-only", action="store_true")
     args = parser.parse_args()
     layout(args.root, args.config)
-    if args.layout_only:
-        return
     handler = functools.partial(http.server.SimpleHTTPRequestHandler, directory=args.root)
     print("serving %s on http://127.0.0.1:%d/" % (args.root, args.port), flush=True)
     http.server.ThreadingHTTPServer(("127.0.0.1", args.port), handler).serve_forever()

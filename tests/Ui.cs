@@ -78,7 +78,7 @@ namespace SylaTra.Tests
         }
 
         /// <summary>Looks at every open form from a timer, which also ticks inside modal dialogs.</summary>
-        public static System.Windows.Forms.Timer Every(Action<Form> look)
+        public static void Every(Action<Form> look)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 50;
@@ -89,7 +89,6 @@ namespace SylaTra.Tests
             };
             timer.Start();
             Timers.Add(timer);
-            return timer;
         }
 
         /// <summary>Closes each message box as it comes up and keeps "caption: text".</summary>
@@ -107,10 +106,7 @@ namespace SylaTra.Tests
 
         public static object Get(object target, string name)
         {
-            Type type = target as Type ?? target.GetType();
-            object instance = target is Type ? null : target;
-            FieldInfo field = type.GetField(name, All);
-            return field != null ? field.GetValue(instance) : type.GetProperty(name, All).GetValue(instance);
+            return target.GetType().GetField(name, All).GetValue(target);
         }
 
         public static T Get<T>(object target, string name)
@@ -120,10 +116,7 @@ namespace SylaTra.Tests
 
         public static void Set(object target, string name, object value)
         {
-            Type type = target as Type ?? target.GetType();
-            object instance = target is Type ? null : target;
-            FieldInfo field = type.GetField(name, All);
-            if (field != null) field.SetValue(instance, value); else type.GetProperty(name, All).SetValue(instance, value);
+            target.GetType().GetProperty(name, All).SetValue(target, value);
         }
 
         public static object Call(object target, string name, params object[] args)

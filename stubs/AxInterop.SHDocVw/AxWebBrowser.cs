@@ -49,7 +49,7 @@ namespace AxSHDocVw
             {
                 DWebBrowserEvents2_NewWindow3Event open = new DWebBrowserEvents2_NewWindow3Event(false, page.Url, popUp);
                 if (NewWindow3 != null) NewWindow3(this, open);
-                if (!open.cancel && NewWindow2 != null) NewWindow2(this, new DWebBrowserEvents2_NewWindow2Event(null, false));
+                if (!open.cancel && NewWindow2 != null) NewWindow2(this, new DWebBrowserEvents2_NewWindow2Event());
             }
         }
     }
@@ -71,13 +71,6 @@ namespace AxSHDocVw
     public class DWebBrowserEvents2_NewWindow2Event
     {
         public object ppDisp;
-        public bool cancel;
-
-        public DWebBrowserEvents2_NewWindow2Event(object ppDisp, bool cancel)
-        {
-            this.ppDisp = ppDisp;
-            this.cancel = cancel;
-        }
     }
 
     public class DWebBrowserEvents2_NewWindow3Event
