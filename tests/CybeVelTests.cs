@@ -21,20 +21,30 @@ namespace SylaTra.Tests
         {
             using (PageServer server = new PageServer(Pages))
             {
-                string url = server.Root + "login.html", bar = null, title = null;
+                string url = server.Root + "login.html", bar = null, title = null, bare = null;
                 Ui.Run(() =>
                 {
+                    bool noAddress = false;
                     Ui.Every(form =>
                     {
+                        if (noAddress && form is FrmMain && form.Visible)
+                        {
+                            bare = Ui.Get<TextBox>(form, "txtURL").Text;
+                            form.Close();
+                        }
                         if (!(form is FrmMain) || form.Text != "Login [LOGIN]") return;
                         bar = Ui.Get<TextBox>(form, "txtURL").Text;
                         title = form.Text;
                         form.Close();
                     });
                     Ui.Call(typeof(FrmMain), "Main", (object)new string[] { url });
+                    // Started without an address, the window still opens, with an empty bar.
+                    noAddress = true;
+                    Ui.Call(typeof(FrmMain), "Main", (object)new string[0]);
                 });
                 Assert.Equal("Login [LOGIN]", title);
                 Assert.Equal(url, bar);
+                Assert.Equal("", bare);
             }
         }
 

@@ -119,7 +119,7 @@ namespace CybeVel
 		static void Main(string[] args) 
 		{
 			FrmMain frmMain = new FrmMain();
-			frmMain.weburl = args[0];			
+			if (args.Length > 0) frmMain.weburl = args[0];			
 			Application.Run(frmMain);
 		}
 
