@@ -175,16 +175,17 @@ namespace CybeVel
 
 		private void minenorBrowser_NewWindow2(object sender, AxSHDocVw.DWebBrowserEvents2_NewWindow2Event e)
 		{
-      e.ppDisp = _frm;
-      // ShowDialog blocks here until the pop-up dialog is closed.
-      _frm.ShowDialog();
+      e.ppDisp = _frm.webDlg.Application;
 		}
 
 		private void minenorBrowser_NewWindow3(object sender, AxSHDocVw.DWebBrowserEvents2_NewWindow3Event e)
 		{
 			// A fresh dialog for each request, holding the address that its Load navigates to.
+			_frm.Dispose();
 			_frm = new FrmDlg();
 			_frm.URL = e.bstrUrl;
+      // ShowDialog blocks here until the pop-up dialog is closed.
+      _frm.ShowDialog();
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace CybeVel
 	/// </summary>
 	public class FrmDlg : System.Windows.Forms.Form
 	{
-		private AxSHDocVw.AxWebBrowser webDlg;
+		internal AxSHDocVw.AxWebBrowser webDlg;
 		private System.Windows.Forms.Panel panel1;
 		private System.Windows.Forms.TextBox txtPath;
     private System.Windows.Forms.Button btnF5;

@@ -28,6 +28,12 @@ namespace AxSHDocVw
 
         public AxHost.State OcxState { get; set; }
 
+        /// <summary>The browser object behind the control, which a NewWindow2 handler hands back as the new window.</summary>
+        public object Application
+        {
+            get { return browser; }
+        }
+
         public void BeginInit()
         {
         }
