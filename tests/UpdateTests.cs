@@ -81,6 +81,11 @@ namespace SylaTra.Tests
                 File.WriteAllText(installed.Dir + "LoginInfo.inf", "id=me,pw=secret");
                 installed.Run();
                 Assert.Equal(new[] { installed.Address + "?deflan=0", "/SSO:id=me&pw=secret" }, installed.Browser());
+
+                // A start address with a page name: the update files are still found under the address's folder.
+                File.WriteAllText(installed.Dir + "SylaTra.ini", installed.Address + "index.html;");
+                installed.Run();
+                Assert.Equal(new[] { installed.Address + "index.html?deflan=0", "/SSO:id=me&pw=secret" }, installed.Browser());
             }
         }
 

@@ -539,7 +539,7 @@ namespace Minenor.Common.Browser
                     url += "/";
                     idx = url.Replace("http://", "").LastIndexOf('/');
                 }                                   
-                this.Url = url;
+                this.Url = url.Replace("http://", "").Substring(0, idx + 1);
                 if (Url != null && Url.Length > 4 && Url.ToUpper().Substring(0, 4) != "HTTP")
                 {
                     Url = "http://" + Url;
