@@ -104,6 +104,33 @@ namespace SylaTra.Tests
         }
 
         [Fact]
+        public void UpdaterShowsAFailedDownloadAndSkipsItsPostProcessing()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "sylatra-" + Guid.NewGuid().ToString("N")) + "/";
+            List<string> messages = null;
+            try
+            {
+                using (PageServer server = new PageServer(new Dictionary<string, string>()))
+                {
+                    Ui.Run(() =>
+                    {
+                        messages = Ui.CloseMessageBoxes();
+                        XmlDocument list = new XmlDocument();
+                        list.LoadXml("<files><file name='gone.reg' path='' sdir='' size='1' date='2026-01-02 03:04:05' register='0' type='reg' /></files>");
+                        using (FrmUpdater updater = new FrmUpdater(list.DocumentElement, server.Root, root))
+                            updater.ShowDialog();
+                    });
+                }
+                Assert.StartsWith("DownloadFileCompleted: ", Assert.Single(messages));
+                Assert.NotEqual(new DateTime(2026, 1, 2, 3, 4, 5), File.GetLastWriteTime(root + "Controls/gone.reg"));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void FileInfoPicksTheFolderKindAndDownloadsOnlyWhatDiffers()
         {
             string root = Path.Combine(Path.GetTempPath(), "sylatra-" + Guid.NewGuid().ToString("N")) + "/";

@@ -88,6 +88,7 @@ namespace Minenor.Common.Browser
             if (m_WebClient != null)
             {
                 m_WebClient.CancelAsync();
+                m_WebClient.Dispose();
                 m_WebClient = null;
             }
             this.progBar.Value = 0;
@@ -150,9 +151,9 @@ namespace Minenor.Common.Browser
                     case Folder_System64:
                         blnSystemDirectory = true;
                         strSystemPath = Util.System64Folder;
-                        if (strSystemPath == string.Empty) // 32 Bit
+                        if (strSystemPath == string.Empty) // 32 Bit: nothing to download or register
                         {
-                            ret = false;
+                            return false;
                         }
                         else // 64 Bit
                         {
@@ -251,11 +252,11 @@ namespace Minenor.Common.Browser
             int WorkIdx = arrFileInfo == null ? this.WorkIdx : int.Parse(arrFileInfo[(int)FileInfo.WorkIdx]);
 
             // Error
-            if (e.Error != null && e.Error.InnerException != null)
+            if (e.Error != null)
             {
                 // Lock File
                 bool isLockFile = false;
-                switch (e.Error.InnerException.GetType().Name)
+                switch (e.Error.InnerException == null ? string.Empty : e.Error.InnerException.GetType().Name)
                 {
                     case "UnauthorizedAccessException":
                         isLockFile = true;
@@ -279,11 +280,11 @@ namespace Minenor.Common.Browser
             }
 
             // Post Process
-            if (arrFileInfo != null) AfterFileCompleted(arrFileInfo);
+            if (arrFileInfo != null && e.Error == null) AfterFileCompleted(arrFileInfo);
 
             // Next Work
             this.WorkIdx++;
-            this.lblCount.Text = this.WorkIdx + " / " +this.FileCount.ToString();
+            this.lblCount.Text = (this.WorkIdx + 1) + " / " +this.FileCount.ToString();
             this.progBarT.Value = this.WorkIdx;
 
             // Again
