@@ -54,7 +54,7 @@ namespace Minenor.Common.Browser
 						{
 							var _CurrentDirectiory = MainForm.CurrentDirectiory;
 							var _ProductName = Util.RegProductName;
-							_form.Dispose();
+							if (_form != null) _form.Dispose();
 							_form = null;
 							// The pause gives the form's disposal a moment before the install
 							// folder is removed; the folder and product name are read first

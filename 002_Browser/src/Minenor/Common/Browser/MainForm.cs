@@ -1184,7 +1184,8 @@ namespace Minenor.Common.Browser
             }
             finally
             {
-              
+                if (stream != null) stream.Close();
+                if (webClient != null) webClient.Dispose();
             }
         }
         /// <summary>
