@@ -96,6 +96,8 @@ namespace SylaTra.Tests
             {
                 FirstStart(installed);
                 Assert.True(File.Exists(installed.Home + "Desktop/SylaTra.lnk"));
+                // With an update waiting, the uninstall still comes first.
+                File.Delete(installed.Dir + "UpdateNewCheck.xml");
                 installed.Run("/UNINSTALL");
                 Installation.WaitFor(() => !Directory.Exists(installed.Dir), "the install folder to go");
                 Assert.False(File.Exists(installed.Home + "Desktop/SylaTra.lnk"));

@@ -495,7 +495,7 @@ namespace Minenor.Common.Browser
         /// <summary>
         /// 실행파일명, 언어, 시작주소, 접속정보를 설정한다
         /// </summary>
-        /// <returns>설정 파일에서 시작주소를 읽어들였으면 True</returns>
+        /// <returns>설정 파일에서 시작주소를 읽어들였으면 True, 제거(/UNINSTALL)할 때는 False</returns>
         private bool GetDefaultSetting()
         {
             bool nReturn = false;
@@ -551,7 +551,7 @@ namespace Minenor.Common.Browser
                 /*---------ActiveX 허용---------*/
                 Util.ActiveXAllow();
 
-                nReturn = true;
+                nReturn = !MainForm.IsUnInstall;
             }
 
             /*---------접속 정보 셋팅---------*/
