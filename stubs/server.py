@@ -21,7 +21,7 @@ LISTED.append(("SylaTra.reg", "", "", "0", "reg"))
 
 
 def build_file(config, name):
-    project = "001_CybeVel" if name == "CybeVel.exe" else "002_Browser"
+    project = "CybeVel" if name == "CybeVel.exe" else "Browser"
     path = os.path.join(TOP, project, "bin", config, "net48", name)
     return path if os.path.exists(path) else os.path.join(HERE, "www", name)
 

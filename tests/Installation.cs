@@ -27,7 +27,7 @@ namespace SylaTra.Tests
             Dir = Home + ".local/share/Ksystem.New/";
             Port = PageServer.FreePort();
             Directory.CreateDirectory(Dir);
-            File.Copy(Path.Combine(Top, "002_Browser/bin/Debug/net48/SylaTraKor.exe"), Dir + "SylaTraKor.exe");
+            File.Copy(Path.Combine(Top, "Browser/bin/Debug/net48/SylaTraKor.exe"), Dir + "SylaTraKor.exe");
             File.WriteAllText(Dir + "SylaTra.ini", Address + ";");
             server = Start("python3", "\"" + Top + "/stubs/server.py\" --port " + Port + " --root \"" + Temp + "www\"", true);
             server.ErrorDataReceived += (sender, e) => { lock (requests) requests.AppendLine(e.Data); };
