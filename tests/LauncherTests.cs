@@ -29,7 +29,7 @@ namespace SylaTra.Tests
         private static void Reset(params string[] args)
         {
             MainForm.Args = args;
-            MainForm.IsConfig = MainForm.IsUnInstall = MainForm.IsUninstall = false;
+            MainForm.IsConfig = MainForm.IsUnInstall = MainForm.IsUninstalling = false;
             MainForm.SSOInfo = "";
             Util.IsRwDownload = false;
             Util.DelAllRegConfig();

@@ -21,18 +21,18 @@ namespace Minenor.Common.Browser
 		{
 			try
 			{
-				bool _isOffLine = false;
-				bool _isUninstall = false;
+				bool _isElevated = false;
+				bool _isTemp = false;
 
 				MainForm.Args = args;
 				MainForm.MainInit();
 				// The flags must be parsed before the form is built, since the constructor takes
 				// both.
-				MainForm.ArgsInit(ref _isOffLine, ref _isUninstall);
+				MainForm.ArgsInit(ref _isElevated, ref _isTemp);
 				{
-					MainForm _form = new MainForm(_isOffLine, _isUninstall);
+					MainForm _form = new MainForm(_isElevated, _isTemp);
 					// A form that asks to close at once is never run or made the main form, yet
-					// the uninstall step below still runs when IsUninstall is set.
+					// the uninstall step below still runs when IsUninstalling is set.
 					if (_form.IsClose)
 					{
 						_form.Close();
@@ -41,7 +41,7 @@ namespace Minenor.Common.Browser
 					}
 					else
 					{
-						if (!MainForm.IsUninstall)
+						if (!MainForm.IsUninstalling)
 						{
 							MainForm.SMainForm = _form;
 							Application.Run(_form);
@@ -50,7 +50,7 @@ namespace Minenor.Common.Browser
 
 					try
 					{
-						if (MainForm.IsUninstall)
+						if (MainForm.IsUninstalling)
 						{
 							var _CurrentDirectiory = MainForm.CurrentDirectiory;
 							var _ProductName = Util.RegProductName;

@@ -840,7 +840,7 @@ namespace Minenor.Common.Browser
         private void TitleClickUnInstall()
         {
             string instPath = CurrentDirectiory;
-            MainForm.IsUninstall = true;
+            MainForm.IsUninstalling = true;
 
             this.Close();
         }
@@ -1406,7 +1406,7 @@ namespace Minenor.Common.Browser
         public static bool IsDebugMode = false;
         public static string SSOInfo = "";
         public static int Language = 0;
-        public static bool IsUninstall = false;        
+        public static bool IsUninstalling = false;        
         #endregion
         #region Message를 위한 Resource 객체
         public static ResourceManager ResMessage = null;
