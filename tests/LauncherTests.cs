@@ -44,7 +44,7 @@ namespace SylaTra.Tests
         /// <summary>Makes a new MainForm as Program.Main does, with the settings in the given folder.</summary>
         private static MainForm NewForm(string folder)
         {
-            MainForm.CurrentDirectiory = folder;
+            MainForm.CurrentDirectory = folder;
             bool elevated = false, temp = false;
             MainForm.ArgsInit(ref elevated, ref temp);
             MainForm form = new MainForm(elevated, temp);
@@ -66,7 +66,7 @@ namespace SylaTra.Tests
             if (Directory.Exists(setup)) Directory.Delete(setup, true);
             Dictionary<string, string> labels = new Dictionary<string, string>
             {
-                { "Ctl_1", "lblSetup" }, { "Ctl_2", "lblStartUlr" }, { "Ctl_InstFolder", "label3" }, { "Ctl_Addr", "label1" },
+                { "Ctl_1", "lblSetup" }, { "Ctl_2", "lblStartUrl" }, { "Ctl_InstFolder", "label3" }, { "Ctl_Addr", "label1" },
                 { "Ctl_Config", "label2" }, { "Ctl_OK", "btnReset" }, { "Ctl_ReDownload", "chkReDownload" }, { "Mnu_Delete", "chkUnInstall" },
             };
             Dictionary<string, string> shown = new Dictionary<string, string>();
@@ -215,7 +215,7 @@ namespace SylaTra.Tests
             Assert.Equal("/SSO:id=me", MainForm.SSOInfo);
 
             Reset();
-            MainForm.CurrentDirectiory = this.temp;
+            MainForm.CurrentDirectory = this.temp;
             File.WriteAllText(this.temp + "LoginInfo.inf", "id=me,pw=secret\r\n");
             MainForm.ArgsInit(ref elevated, ref temp);
             Assert.Equal("/SSO:id=me&pw=secret", MainForm.SSOInfo);
@@ -224,7 +224,7 @@ namespace SylaTra.Tests
         [Fact]
         public void ConfigFileKeepsTheAddressFirst()
         {
-            MainForm.CurrentDirectiory = temp;
+            MainForm.CurrentDirectory = temp;
             Assert.Null(MainForm.GetConfigData());
             MainForm.SetConfigData("http://a/");
             Assert.Equal("http://a/;", File.ReadAllText(temp + "SylaTra.ini"));
@@ -236,7 +236,7 @@ namespace SylaTra.Tests
         [Fact]
         public void NavigatingUrlAddsTheLanguageOnlyWithoutAQuery()
         {
-            MainForm.CurrentDirectiory = temp;
+            MainForm.CurrentDirectory = temp;
             MainForm form = (MainForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainForm));
             Ui.Set(form, "Address", "http://a/");
             Assert.Equal("http://a/?deflan=0", form.NavigatingUrl());

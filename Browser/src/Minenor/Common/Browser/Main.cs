@@ -52,7 +52,7 @@ namespace Minenor.Common.Browser
 					{
 						if (MainForm.IsUninstalling)
 						{
-							var _CurrentDirectiory = MainForm.CurrentDirectiory;
+							var _CurrentDirectory = MainForm.CurrentDirectory;
 							var _ProductName = Util.RegProductName;
 							if (_form != null) _form.Dispose();
 							_form = null;
@@ -60,7 +60,7 @@ namespace Minenor.Common.Browser
 							// folder is removed; the folder and product name are read first
 							// because they are not fetched again once the form is gone.
 							Thread.Sleep(200);
-							MainForm.Uninstall(_CurrentDirectiory, _ProductName);
+							MainForm.Uninstall(_CurrentDirectory, _ProductName);
 						}
 					}
 					catch (Exception _ex)
@@ -76,7 +76,7 @@ namespace Minenor.Common.Browser
 		}
 	}
 
-	public interface ViewInserface
+	public interface ViewInterface
 	{
 		void Show();
 		string Url { get; set; }

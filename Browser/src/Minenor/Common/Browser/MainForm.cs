@@ -36,7 +36,7 @@ namespace Minenor.Common.Browser
         public static string[] Args { get; set; }
         public string Url { get; set; }
         public bool IsClose { get; set; }
-        public static string CurrentDirectiory { get; set; }
+        public static string CurrentDirectory { get; set; }
         public static bool IsElevated { get; set; }
         public static bool IsTemp { get; set; }
         public string ExeName { get; set; }
@@ -74,7 +74,7 @@ namespace Minenor.Common.Browser
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.TextBox txtInstallPath;
         private System.Windows.Forms.Button btnSelectFolder;
-        private System.Windows.Forms.Label lblStartUlr;
+        private System.Windows.Forms.Label lblStartUrl;
         private System.Windows.Forms.Label lblSetup;
         private System.Windows.Forms.CheckBox chkReDownload;
         private System.Windows.Forms.Panel panel2;
@@ -105,7 +105,7 @@ namespace Minenor.Common.Browser
             this.txtInstallPath = new System.Windows.Forms.TextBox();
             this.label3 = new System.Windows.Forms.Label();
             this.btnSelectFolder = new System.Windows.Forms.Button();
-            this.lblStartUlr = new System.Windows.Forms.Label();
+            this.lblStartUrl = new System.Windows.Forms.Label();
             this.lblSetup = new System.Windows.Forms.Label();
             this.tblConfig.SuspendLayout();
             this.panel1.SuspendLayout();
@@ -139,7 +139,7 @@ namespace Minenor.Common.Browser
             this.panel1.Controls.Add(this.panel4);
             this.panel1.Controls.Add(this.panel3);
             this.panel1.Controls.Add(this.panel2);
-            this.panel1.Controls.Add(this.lblStartUlr);
+            this.panel1.Controls.Add(this.lblStartUrl);
             this.panel1.Controls.Add(this.lblSetup);
             this.panel1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel1.Location = new System.Drawing.Point(4, 6);
@@ -287,16 +287,16 @@ namespace Minenor.Common.Browser
             this.btnSelectFolder.UseVisualStyleBackColor = true;
             this.btnSelectFolder.Click += new System.EventHandler(this.btnSelectFolder_Click);
             // 
-            // lblStartUlr
+            // lblStartUrl
             // 
-            this.lblStartUlr.AutoSize = true;
-            this.lblStartUlr.Font = new System.Drawing.Font("Microsoft Sans Serif", 13F, System.Drawing.FontStyle.Bold);
-            this.lblStartUlr.ForeColor = System.Drawing.Color.DimGray;
-            this.lblStartUlr.Location = new System.Drawing.Point(42, 193);
-            this.lblStartUlr.Name = "lblStartUlr";
-            this.lblStartUlr.Size = new System.Drawing.Size(79, 22);
-            this.lblStartUlr.TabIndex = 16;
-            this.lblStartUlr.Text = "2.시작주소";
+            this.lblStartUrl.AutoSize = true;
+            this.lblStartUrl.Font = new System.Drawing.Font("Microsoft Sans Serif", 13F, System.Drawing.FontStyle.Bold);
+            this.lblStartUrl.ForeColor = System.Drawing.Color.DimGray;
+            this.lblStartUrl.Location = new System.Drawing.Point(42, 193);
+            this.lblStartUrl.Name = "lblStartUrl";
+            this.lblStartUrl.Size = new System.Drawing.Size(79, 22);
+            this.lblStartUrl.TabIndex = 16;
+            this.lblStartUrl.Text = "2.시작주소";
             // 
             // lblSetup
             // 
@@ -351,7 +351,7 @@ namespace Minenor.Common.Browser
         public static void MainInit()
         {
             MainForm.Language = 0;
-            CurrentDirectiory = GetCurrentDirectiory();
+            CurrentDirectory = GetCurrentDirectory();
             /*---------메시지는 리소스를 통해서 번역한다(리소스 이름의 prefix가 동일해야 한다)---------*/
             ResMessage = new ResourceManager("Minenor.Common.Browser.ResourceString" + MainForm.Language, Assembly.GetAssembly(typeof(MainForm)));
         }
@@ -437,9 +437,9 @@ namespace Minenor.Common.Browser
             /*---------SSO 정보가 없으면 LoginInfo.inf 파일에서 읽어들인다---------*/
             if (string.IsNullOrEmpty(SSOInfo))
             {
-                if (File.Exists(CurrentDirectiory + "LoginInfo.inf"))
+                if (File.Exists(CurrentDirectory + "LoginInfo.inf"))
                 {
-                    string strLoginInfo = File.ReadAllText(CurrentDirectiory + "LoginInfo.inf");
+                    string strLoginInfo = File.ReadAllText(CurrentDirectory + "LoginInfo.inf");
                     SSOInfo = "/SSO:" + strLoginInfo.Replace("\n", "").Replace("\r", "").Replace(",", "&").Trim();
                 }
             }
@@ -555,14 +555,14 @@ namespace Minenor.Common.Browser
             }
 
             /*---------접속 정보 셋팅---------*/
-            string srtConnInfo = string.Empty;
+            string strConnInfo = string.Empty;
             string strnewServer = "neterp" + CONNSPLIT + Language;
             bool isSet = true;
-            srtConnInfo = Util.GetRegConfig("ConnInfo", string.Empty);
+            strConnInfo = Util.GetRegConfig("ConnInfo", string.Empty);
             /*---------과거 데이터에서는 설정되지 않은 경우도 있으므로 처리, 연결정보를 읽어들여 Language를 갱신하거나 NULL이면 설정---------*/
-            if (srtConnInfo != string.Empty)
+            if (strConnInfo != string.Empty)
             {
-                string[] strConnDatas = srtConnInfo.Split(CONNSPLIT);
+                string[] strConnDatas = strConnInfo.Split(CONNSPLIT);
                 if (strConnDatas.Length > 0)
                 {
                     strnewServer = strConnDatas[0] + CONNSPLIT + Language;
@@ -581,7 +581,7 @@ namespace Minenor.Common.Browser
         /// 현재 실행중인 웹 브라우저의 경로를 구한다
         /// </summary>
         /// <returns>현재 실행중인 웹 브라우저의 경로</returns>
-        public static string GetCurrentDirectiory()
+        public static string GetCurrentDirectory()
         {
             string strHome = Util.GetRegConfig("HomeDir", string.Empty);
             if (string.IsNullOrEmpty(strHome))
@@ -647,7 +647,7 @@ namespace Minenor.Common.Browser
         #region 기      능 : Ylw라이브러리 내부처리 메소드 정의
         public void CybeVelShow()
         {              
-            string strPath = CurrentDirectiory + "CybeVel.exe";
+            string strPath = CurrentDirectory + "CybeVel.exe";
             string strCmd = NavigatingUrl();
 
             if (!string.IsNullOrEmpty(SSOInfo))
@@ -669,13 +669,13 @@ namespace Minenor.Common.Browser
             label3.Text = Util.GetString("Ctl_InstFolder");
             label2.Text = Util.GetString("Ctl_Config");
             lblSetup.Text = Util.GetString("Ctl_1");
-            lblStartUlr.Text = Util.GetString("Ctl_2");
+            lblStartUrl.Text = Util.GetString("Ctl_2");
             label1.Text = Util.GetString("Ctl_Addr");
             btnReset.Text = Util.GetString("Ctl_OK");
             chkReDownload.Text = Util.GetString("Ctl_ReDownload");
             chkUnInstall.Text = Util.GetString("Mnu_Delete");
 
-            this.txtInstallPath.Text = CurrentDirectiory;                                    
+            this.txtInstallPath.Text = CurrentDirectory;                                    
             this.txtAddress.Text = this.Address;        
             
             lblInfo.Text = "ver " + Util.Version + " , ";
@@ -732,7 +732,7 @@ namespace Minenor.Common.Browser
                 return;
             }
 
-            CurrentDirectiory = inputPath;
+            CurrentDirectory = inputPath;
 
             SetConfigData(Url);
 
@@ -782,7 +782,7 @@ namespace Minenor.Common.Browser
         {
             FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
 
-            folderBrowserDialog.SelectedPath = CurrentDirectiory;
+            folderBrowserDialog.SelectedPath = CurrentDirectory;
             folderBrowserDialog.Description = Util.GetString("Msg_SelectFolder");
             if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
             {
@@ -839,7 +839,7 @@ namespace Minenor.Common.Browser
 
         private void TitleClickUnInstall()
         {
-            string instPath = CurrentDirectiory;
+            string instPath = CurrentDirectory;
             MainForm.IsUninstalling = true;
 
             this.Close();
@@ -848,7 +848,7 @@ namespace Minenor.Common.Browser
         private void TitleClickReSetupAll()
         {
             /*---------UpdateNewCheck.xml를 Delete----------*/
-            string strExeDate = CurrentDirectiory + "UpdateNewCheck.xml";
+            string strExeDate = CurrentDirectory + "UpdateNewCheck.xml";
 
             if (File.Exists(strExeDate))
             {
@@ -942,7 +942,7 @@ namespace Minenor.Common.Browser
             try
             {
                 /*---------Home폴더를 레지스트리에 갱신처리---------*/
-                bool isSetHomedir = Util.SetRegConfig("HomeDir", CurrentDirectiory);
+                bool isSetHomedir = Util.SetRegConfig("HomeDir", CurrentDirectory);
                 if (!isSetHomedir)
                 {
                     MessageBox.Show(Util.GetString("Msg_SetHomeDir"), "SetHomeDir");
@@ -1003,14 +1003,14 @@ namespace Minenor.Common.Browser
                 {
                     try
                     {
-                        System.IO.File.Copy(CurrentDirectiory + ExeTmpName, CurrentDirectiory + ExeName, true);
+                        System.IO.File.Copy(CurrentDirectory + ExeTmpName, CurrentDirectory + ExeName, true);
 
                         // 레지스트리에 ExeName을 다시 저장
                         Util.SetRegConfig("ExeName", ExeName);
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(ex.Message + "\n\n" + (ex.InnerException == null ? string.Empty : ex.InnerException.Message) + "\n\n(" + CurrentDirectiory + ExeName + ")", "ExeUpdate2");
+                        MessageBox.Show(ex.Message + "\n\n" + (ex.InnerException == null ? string.Empty : ex.InnerException.Message) + "\n\n(" + CurrentDirectory + ExeName + ")", "ExeUpdate2");
                     }
                 }
                 
@@ -1023,9 +1023,9 @@ namespace Minenor.Common.Browser
                 {
                     try
                     {
-                        if (!IsTemp && File.Exists(CurrentDirectiory + ExeTmpName))
+                        if (!IsTemp && File.Exists(CurrentDirectory + ExeTmpName))
                         {
-                            File.Delete(CurrentDirectiory + ExeTmpName);
+                            File.Delete(CurrentDirectory + ExeTmpName);
                         }
                     }
                     catch (UnauthorizedAccessException) { } // Temp 파일이 완전히 종료되지 않은 경우에 Unauthorized
@@ -1053,7 +1053,7 @@ namespace Minenor.Common.Browser
                     {
                         SetLocalDate(strSvrExeDate, strSvrFileDate);
 
-                        Util.CreateShortcut(Util.RegProductName, Util.GetString("LinkDescription"), CurrentDirectiory + ExeName);
+                        Util.CreateShortcut(Util.RegProductName, Util.GetString("LinkDescription"), CurrentDirectory + ExeName);
                     }
 
                 }
@@ -1080,7 +1080,7 @@ namespace Minenor.Common.Browser
             try
             {
                 strFromFile = Url + SERVERCNTLPATH + ExeName;
-                strToFile = CurrentDirectiory + ExeTmpName;
+                strToFile = CurrentDirectory + ExeTmpName;
                 webClient = new WebClient();
 
                 webClient.DownloadFile(strFromFile, strToFile);
@@ -1127,7 +1127,7 @@ namespace Minenor.Common.Browser
             try
             {
                 strFromFile = Url + SERVERCNTLPATH + "SylaTra/" + fileName;
-                strToFile = CurrentDirectiory + fileName;                
+                strToFile = CurrentDirectory + fileName;                
 
                 webClient.DownloadFile(strFromFile, strToFile);
 
@@ -1172,7 +1172,7 @@ namespace Minenor.Common.Browser
                 XmlNode xmlRootNode = docNew.ChildNodes[1];
 
                 /*---------다운로드를 실행한다---------*/
-                FrmUpdater updater = new FrmUpdater(xmlRootNode, Url + SERVERCNTLPATH, CurrentDirectiory);
+                FrmUpdater updater = new FrmUpdater(xmlRootNode, Url + SERVERCNTLPATH, CurrentDirectory);
                 updater.ShowDialog();
 
                 return true;
@@ -1198,7 +1198,7 @@ namespace Minenor.Common.Browser
         {
             try
             {
-                string LocalFilePath = CurrentDirectiory + "UpdateNewCheck.xml";
+                string LocalFilePath = CurrentDirectory + "UpdateNewCheck.xml";
 
                 if (!File.Exists(LocalFilePath))
                 {
@@ -1209,7 +1209,7 @@ namespace Minenor.Common.Browser
 
                 string[] strLines = File.ReadAllText(LocalFilePath).Split('/');
 
-                if (File.Exists(CurrentDirectiory + ExeName)) strExeDate = File.GetLastWriteTime(CurrentDirectiory + ExeName).ToString("yyyyMMddhhmmss");
+                if (File.Exists(CurrentDirectory + ExeName)) strExeDate = File.GetLastWriteTime(CurrentDirectory + ExeName).ToString("yyyyMMddhhmmss");
                 strFileDate = strLines[1];
 
                 return true;
@@ -1233,7 +1233,7 @@ namespace Minenor.Common.Browser
         {
             try
             {
-                string LocalFilePath = CurrentDirectiory + "UpdateNewCheck.xml";
+                string LocalFilePath = CurrentDirectory + "UpdateNewCheck.xml";
 
                 File.WriteAllText(LocalFilePath, strExeDate + FILESPLIT + strFileDate);
 
@@ -1348,7 +1348,7 @@ namespace Minenor.Common.Browser
         /// <returns></returns>
         public static string[] GetConfigData()
         {
-            string FilePath = CurrentDirectiory + "SylaTra.ini";
+            string FilePath = CurrentDirectory + "SylaTra.ini";
             
             if (File.Exists(FilePath))
             {
@@ -1369,7 +1369,7 @@ namespace Minenor.Common.Browser
         /// </summary>
         public static void SetConfigData(string strUrl)
         {
-            string FilePath = CurrentDirectiory + "SylaTra.ini";
+            string FilePath = CurrentDirectory + "SylaTra.ini";
             string[] data;
             if (File.Exists(FilePath))
             {
