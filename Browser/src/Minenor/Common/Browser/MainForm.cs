@@ -320,7 +320,7 @@ namespace Minenor.Common.Browser
             this.Name = "MainForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Ksystem G&I";
-            this.Load += new System.EventHandler(this.FrmMain_Load);
+            this.Load += new System.EventHandler(this.MainForm_Load);
             this.tblConfig.ResumeLayout(false);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
@@ -498,7 +498,7 @@ namespace Minenor.Common.Browser
         /// <returns>설정 파일에서 시작주소를 읽어들였으면 True, 제거(/UNINSTALL)할 때는 False</returns>
         private bool GetDefaultSetting()
         {
-            bool nReturn = false;
+            bool blnReturn = false;
 
             /*---------ExeTmpName 셋팅 ---------*/
             ExeName = GetOrgExeName(System.IO.Path.GetFileName(Application.ExecutablePath), false);
@@ -511,13 +511,13 @@ namespace Minenor.Common.Browser
             if (ExeName == string.Empty || ExeTmpName == string.Empty)
             {
                 MessageBox.Show(Util.GetString("Msg_CheckExt"), "ExeTmpName");
-                nReturn =  false;
+                blnReturn =  false;
             }
 
             /*---------Config 모드인 경우---------*/
             if (MainForm.IsConfig == true)
             {
-                nReturn = false;
+                blnReturn = false;
             }            
 
             /*---------설정 파일로 부터 설정을 읽어들인다---------*/
@@ -551,7 +551,7 @@ namespace Minenor.Common.Browser
                 /*---------ActiveX 허용---------*/
                 Util.ActiveXAllow();
 
-                nReturn = !MainForm.IsUnInstall;
+                blnReturn = !MainForm.IsUnInstall;
             }
 
             /*---------접속 정보 셋팅---------*/
@@ -574,7 +574,7 @@ namespace Minenor.Common.Browser
             }
             if (isSet && Util.SetRegConfig("ConnInfo", strnewServer)) { }
 
-            return nReturn;
+            return blnReturn;
         }
 
         /// <summary>
@@ -662,7 +662,7 @@ namespace Minenor.Common.Browser
         /// <summary>
         /// FrmLoad - Config 화면 표시
         /// </summary>
-        private void FrmMain_Load(object sender, EventArgs e)
+        private void MainForm_Load(object sender, EventArgs e)
         {
             tblConfig.Dock = DockStyle.Fill;
             tblConfig.Visible = true;
