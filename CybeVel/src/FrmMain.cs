@@ -164,8 +164,7 @@ namespace CybeVel
 		{
 			// Character 59 is a semicolon.
 			char div = (char)59;
-			string sPath = "";
-			sPath = System.IO.Path.GetDirectoryName (Application.ExecutablePath)+ "\\MinenorBrowser.ini";
+			string sPath = System.IO.Path.GetDirectoryName (Application.ExecutablePath)+ "\\MinenorBrowser.ini";
 			// This replaces any earlier file content with a single line.
 			System.IO.StreamWriter sw = new System.IO.StreamWriter(sPath);
 			sw.WriteLine(URL + div);

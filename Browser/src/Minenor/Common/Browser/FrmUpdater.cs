@@ -192,7 +192,6 @@ namespace Minenor.Common.Browser
                     {
                         ret = false;
                     }
-                    fi = null;
                 }
                 string strRegister = file.Attributes["register"].Value;
                 string strFileType = file.Attributes["type"].Value;

@@ -521,8 +521,7 @@ namespace Minenor.Common.Browser
             }            
 
             /*---------설정 파일로 부터 설정을 읽어들인다---------*/
-            string[] configDatas = null;
-            configDatas = MainForm.GetConfigData();
+            string[] configDatas = MainForm.GetConfigData();
             if (configDatas != null)
             {             
                 string url = configDatas[(int)ConfigInfo.Url];
@@ -568,7 +567,7 @@ namespace Minenor.Common.Browser
                     strnewServer = strConnDatas[0] + CONNSPLIT + Language;
                     if (strConnDatas.Length > 1)
                     {
-                        isSet = strConnDatas[1] != Language.ToString() ? true : false;
+                        isSet = strConnDatas[1] != Language.ToString();
                     }
                 }
             }
@@ -839,7 +838,6 @@ namespace Minenor.Common.Browser
 
         private void TitleClickUnInstall()
         {
-            string instPath = CurrentDirectory;
             MainForm.IsUninstalling = true;
 
             this.Close();
@@ -1207,7 +1205,7 @@ namespace Minenor.Common.Browser
                     return true;
                 }
 
-                string[] strLines = File.ReadAllText(LocalFilePath).Split('/');
+                string[] strLines = File.ReadAllText(LocalFilePath).Split(FILESPLIT);
 
                 if (File.Exists(CurrentDirectory + ExeName)) strExeDate = File.GetLastWriteTime(CurrentDirectory + ExeName).ToString("yyyyMMddhhmmss");
                 strFileDate = strLines[1];
